@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Attached to the new game button but holds no behaviour.
+/// </summary>
+public class NewGameButton : MonoBehaviour {
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Destroys cut pieces once they leave the stage area.
+/// </summary>
+public class StageBorderBehaviour : MonoBehaviour 
+{     
+    void OnTriggerExit2D(Collider2D other) 
+    {
+        GameObject instance = other.gameObject;
+        int cuttableLayer = LayerMask.NameToLayer("Cuttable");
+        int uncuttableLayer = LayerMask.NameToLayer("Uncuttable");
+        // Only cuttable-layer objects are removed, so the player and other objects survive leaving
+        // the border.
+        if (instance.layer == cuttableLayer || instance.layer == uncuttableLayer)
+        {
+            Destroy(instance);
+        }
+    }
+}
