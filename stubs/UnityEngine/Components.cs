@@ -8,8 +8,9 @@ namespace UnityEngine
     /// <summary>An orthographic camera looking along +z.</summary>
     public class Camera : Behaviour
     {
-        public float orthographicSize = 5f, nearClipPlane = 0.3f;
-        public int pixelWidth = 1280, pixelHeight = 720;
+        public float orthographicSize = 5f;
+        const float nearClipPlane = 0.3f;
+        const int pixelWidth = 1280, pixelHeight = 720;
         public float aspect { get { return (float)pixelWidth / pixelHeight; } }
 
         public static Camera main

@@ -43,7 +43,6 @@ namespace UnityEngine
     {
         public float x, y, z, w;
         public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-        public override string ToString() { return string.Format("({0:F2}, {1:F2}, {2:F2}, {3:F2})", x, y, z, w); }
     }
 
     /// <summary>Only rotation about z is kept: the scripts use no other.</summary>
@@ -52,7 +51,6 @@ namespace UnityEngine
         public float x, y, z, w;
         public static Quaternion identity { get { return Euler(Vector3.zero); } }
         float Angle { get { return 2f * (float)Math.Atan2(z, w); } }
-        public Vector3 eulerAngles { get { return new Vector3(0, 0, Angle * Mathf.Rad2Deg); } }
         public static Quaternion Euler(Vector3 euler)
         {
             float half = euler.z * Mathf.Deg2Rad / 2f;

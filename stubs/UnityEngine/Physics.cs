@@ -22,7 +22,6 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public RigidbodyConstraints2D constraints;
-        public float mass = 1f, gravityScale = 1f;
         Vector2 force;
 
         /// <summary>Applied over the next physics step.</summary>
@@ -32,7 +31,8 @@ namespace UnityEngine
 
         internal void Integrate(float dt)
         {
-            velocity = velocity + force * (dt / mass) + new Vector2(0, Physics2D.gravity * gravityScale * dt);
+            // A mass of 1 and the engine's default gravity.
+            velocity = velocity + force * dt + new Vector2(0, -9.81f * dt);
             force = Vector2.zero;
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) velocity.x = 0;
             if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) velocity.y = 0;
@@ -42,7 +42,7 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Rigidbody2D attachedRigidbody
+        internal Rigidbody2D attachedRigidbody
         {
             get
             {
@@ -68,12 +68,10 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider;
-        public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public static class Physics2D
     {
-        public static float gravity = -9.81f;
         const float Touch = 1e-3f;
         internal static readonly HashSet<Tuple<Collider2D, Collider2D>> contacts = new HashSet<Tuple<Collider2D, Collider2D>>();
 
