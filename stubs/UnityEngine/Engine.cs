@@ -42,7 +42,7 @@ namespace UnityEngine
         internal static System.Random random = new System.Random(1);
 
         /// <summary>The live objects of the scene, in the order they were made.</summary>
-        public static IEnumerable<GameObject> Objects { get { return objects.Where(g => g.inScene); } }
+        public static IEnumerable<GameObject> Objects { get { return objects; } }
 
         /// <summary>Clears everything, as at a fresh start, and loads scene 0.</summary>
         public static void Start()

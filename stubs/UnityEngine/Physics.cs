@@ -129,20 +129,23 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             List<Collider2D> all = Colliders();
-            List<Collider2D> solid = all.Where(c => !c.isTrigger && (c.attachedRigidbody == null || !c.attachedRigidbody.Moves)).ToList();
+            // Colliders of bodies that don't move keep their bounds through the step, so they are taken once.
+            List<KeyValuePair<Collider2D, Box>> solid = all.Where(c => !c.isTrigger && (c.attachedRigidbody == null || !c.attachedRigidbody.Moves))
+                .Select(c => new KeyValuePair<Collider2D, Box>(c, Bounds(c))).ToList();
             foreach (Rigidbody2D rb in Engine.objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Rigidbody2D>()).Where(r => r != null).ToList())
             {
                 rb.Integrate(dt);
                 if (!rb.Moves) continue;
                 List<Collider2D> own = all.Where(c => !c.isTrigger && c.attachedRigidbody == rb).ToList();
                 // Pairs already overlapping before the move are left alone, so cut halves can part.
-                HashSet<Collider2D> before = new HashSet<Collider2D>(solid.Where(s => own.Any(c => Overlaps(Bounds(c), Bounds(s), -Touch))));
+                Box[] ownBefore = own.Select(Bounds).ToArray();
+                HashSet<Collider2D> before = new HashSet<Collider2D>(solid.Where(s => ownBefore.Any(b => Overlaps(b, s.Value, -Touch))).Select(s => s.Key));
                 rb.transform.position = rb.transform.position + (Vector3)(rb.velocity * dt);
                 foreach (Collider2D c in own)
-                    foreach (Collider2D s in solid)
+                    foreach (KeyValuePair<Collider2D, Box> s in solid)
                     {
-                        if (before.Contains(s)) continue;
-                        Box a = Bounds(c), b = Bounds(s);
+                        if (before.Contains(s.Key)) continue;
+                        Box a = Bounds(c), b = s.Value;
                         float ox = a.OverlapX(b), oy = a.OverlapY(b);
                         if (ox <= Touch || oy <= Touch) continue;
                         if (ox < oy)
