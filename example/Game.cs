@@ -132,9 +132,12 @@ public class Game
     void Report(Component source)
     {
         if (source is ParticleSystem) output.WriteLine("particles " + source.name);
-        else if (source.GetComponent<SFXManager>() != null) output.WriteLine("sfx " + (SFX)Index(source));
-        else if (source.GetComponent<MusicManager>() != null) output.WriteLine("music " + (Music)Index(source));
+        else if (source.GetComponent<SFXManager>() != null) output.WriteLine("sfx " + (SFX)Index(source) + Volume(source));
+        else if (source.GetComponent<MusicManager>() != null) output.WriteLine("music " + (Music)Index(source) + Volume(source));
     }
+
+    /// <summary>The volume a sound starts at, as a player hears it, after a space.</summary>
+    static string Volume(Component source) { return " " + ((AudioSource)source).volume.ToString("F2", CultureInfo.InvariantCulture); }
 
     static int Index(Component source) { return Array.IndexOf(source.GetComponents<AudioSource>(), source); }
 

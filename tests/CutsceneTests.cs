@@ -25,7 +25,7 @@ public class CutsceneTests : Play
         Assert.Equal(0f, Get<Image>("MainMenuOverlay").color.a);
         Do("wait 0.5");
         Near(0.55f, Get<Image>("Overlay").color.a);
-        Assert.Equal("music BackgroundNature\nscene 3 Tutorial\n", Do("wait 0.6").Replace("\r", ""));
+        Assert.Equal("music BackgroundNature 0.56\nscene 3 Tutorial\n", Do("wait 0.6").Replace("\r", ""));
         Assert.False(MusicManager.instance.GetComponents<AudioSource>()[(int)Music.MainMenu].isPlaying);
     }
 

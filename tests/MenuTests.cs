@@ -14,7 +14,7 @@ public class MenuTests : Play
         string output = Do("wait 2.9");
         Assert.DoesNotContain("scene 1", output);
         Near(0.95f, Get<Image>("Logo2").color.a);
-        Assert.Equal("music MainMenu\nscene 1 MainMenu\n", Do("wait 0.2").Replace("\r", ""));
+        Assert.Equal("music MainMenu 0.56\nscene 1 MainMenu\n", Do("wait 0.2").Replace("\r", ""));
     }
 
     [Fact]
@@ -36,13 +36,13 @@ public class MenuTests : Play
     public void OptionsOpenAndCloseWithTheirSounds()
     {
         Do("wait 4.1");
-        Assert.Equal("sfx Move1\n", Do("button OpenOptions").Replace("\r", ""));
+        Assert.Equal("sfx Move1 0.40\n", Do("button OpenOptions").Replace("\r", ""));
         Assert.True(Find("OptionsScreen").activeSelf);
         Assert.Null(Find("TitleScreen") is GameObject g && g.activeInHierarchy ? g : null);
-        Assert.Equal("sfx Move4\n", Do("button TitleOptions").Replace("\r", ""));
+        Assert.Equal("sfx Move4 0.40\n", Do("button TitleOptions").Replace("\r", ""));
         Assert.True(Find("TitleScreen").activeSelf);
         Assert.False(Find("OptionsScreen").activeSelf);
-        Assert.Equal("sfx Move4\n", Do("button TestDing").Replace("\r", ""));
+        Assert.Equal("sfx Move4 0.40\n", Do("button TestDing").Replace("\r", ""));
     }
 
     [Fact]

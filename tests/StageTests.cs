@@ -201,7 +201,7 @@ public class StageTests : Play
         CutController cut = Get<CutController>("StageManager");
         Tap(9, 2);
         string output = Do("wait 6");
-        Assert.Contains("sfx StageComplete\n", output.Replace("\r", ""));
+        Assert.Contains("sfx StageComplete 0.40\n", output.Replace("\r", ""));
         Assert.Contains("scene 5 Stage2", output);
         Assert.False(player.enabled);
         Assert.False(cut.enabled);
