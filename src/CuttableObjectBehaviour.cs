@@ -96,8 +96,7 @@ public class CuttableObjectBehaviour : MonoBehaviour {
             Renderer renderer = GetComponent<Renderer>();
             if (renderer.material.HasProperty("_Color"))
             {
-                // A lerp factor of 1 yields the target colour exactly.
-                Color glowColor = Color.Lerp(defaultColor, deleteingColor, 1f);
+                Color glowColor = Color.Lerp(defaultColor, deleteingColor, SmoothStep(glowAmount));
                 renderer.material.SetColor("_Color", glowColor);
             }
         }
@@ -110,7 +109,7 @@ public class CuttableObjectBehaviour : MonoBehaviour {
                 Renderer renderer = GetComponent<Renderer>();
                 if (renderer.material.HasProperty("_Color"))
                 {
-                    Color glowColor = Color.Lerp(defaultColor, deleteingColor, 1f);
+                    Color glowColor = Color.Lerp(defaultColor, deleteingColor, SmoothStep(glowAmount));
                     renderer.material.SetColor("_Color", glowColor);
                 }
             }
@@ -119,7 +118,7 @@ public class CuttableObjectBehaviour : MonoBehaviour {
                 Renderer renderer = GetComponent<Renderer>();
                 if (renderer.material.HasProperty("_Color"))
                 {
-                    Color glowColor = Color.Lerp(defaultColor, cuttingColor, 1f);
+                    Color glowColor = Color.Lerp(defaultColor, cuttingColor, SmoothStep(glowAmount));
                     renderer.material.SetColor("_Color", glowColor);
                 }
             }
@@ -190,12 +189,12 @@ public class CuttableObjectBehaviour : MonoBehaviour {
             Debug.LogError("This Object does not have Custom/CuttableObject shader attach to it's material");
             return;
         }
-        cutterRenderer.material.SetVector(cutVectorName, new Vector4(a, b, c, 1f));
+        cutterRenderer.material.SetVector(cutVectorName, new Vector4(a, b, c, -1f));
         // Cloned after this material's slot is set, so the clone copies the count and the line and
         // then flips only w to keep the other side.
         GameObject newObject = Instantiate(gameObject) as GameObject;
         Renderer newObjectRenderer = newObject.GetComponent<Renderer>();
-        newObjectRenderer.material.SetVector(cutVectorName, new Vector4(a, b, c, -1f));
+        newObjectRenderer.material.SetVector(cutVectorName, new Vector4(a, b, c, 1f));
 
         PolygonCollider2D cutObjCollider = GetComponent<PolygonCollider2D>();
         // Side 1 goes to the clone and side -1 to this object, matching the shader signs set just
@@ -342,6 +341,8 @@ public class CuttableObjectBehaviour : MonoBehaviour {
         renderer.material.SetVector("_ABCS2", new Vector4(0f, 0f, 0f, 0f));
         renderer.material.SetVector("_ABCS3", new Vector4(0f, 0f, 0f, 0f));
         renderer.material.SetVector("_ABCS4", new Vector4(0f, 0f, 0f, 0f));
+        renderer.material.SetVector("_ABCS5", new Vector4(0f, 0f, 0f, 0f));
+        renderer.material.SetVector("_ABCS6", new Vector4(0f, 0f, 0f, 0f));
         numOfCuts = 0;
     }
 

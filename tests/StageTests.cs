@@ -57,7 +57,10 @@ public class StageTests : Play
     {
         CuttableObjectBehaviour step = Get<CuttableObjectBehaviour>("Step");
         Do("down 10.1 3", "move 10.1 -2.5");
-        Assert.Equal(step.cuttingColor, Get<Renderer>("Step").material.GetColor("_Color"));
+        // The glow pulses from the default colour toward the cutting colour.
+        Color glow = Get<Renderer>("Step").material.GetColor("_Color");
+        Assert.Equal(Color.Lerp(step.defaultColor, step.cuttingColor, glow.b), glow);
+        Assert.NotEqual(step.defaultColor, glow);
         Assert.True(Get<SpriteRenderer>("CutLine").enabled);
         Assert.True(Playing(SFX.PendingCut));
 
@@ -65,13 +68,15 @@ public class StageTests : Play
         Assert.Equal(2, output.Split('\n').Count(l => l.StartsWith("sfx Cut")));
         Assert.False(Playing(SFX.PendingCut));
         Assert.Equal(step.defaultColor, Get<Renderer>("Step").material.GetColor("_Color"));
-        // The step is 8 wide about x 8; the line x = 10.1 is local x 2.1. This side keeps w = -1's points.
+        // The step is 8 wide about x 8; the line x = 10.1 is local x 2.1.
         Assert.Equal(new[] { -4f, 2.1f, 2.1f, -4f }, Points("Step").Select(p => (float)System.Math.Round(p.x, 3)));
         Assert.Equal(new[] { 2.1f, 4f, 4f, 2.1f }, Points("Step(Clone)").Select(p => (float)System.Math.Round(p.x, 3)));
         Vector4 slot = Get<Renderer>("Step").material.GetVector("_ABCS1");
-        Assert.Equal(1f, slot.w);
-        Assert.Equal(-1f, Get<Renderer>("Step(Clone)").material.GetVector("_ABCS1").w);
+        Vector4 cloneSlot = Get<Renderer>("Step(Clone)").material.GetVector("_ABCS1");
         Near(0f, slot.x * 2.1f + slot.y * 0f + slot.z, 1e-3f);
+        // Each half's material keeps the side its collider keeps: local x -4 here, 4 on the clone.
+        Assert.True((slot.x * -4f + slot.z) * slot.w > 0);
+        Assert.True((cloneSlot.x * 4f + cloneSlot.z) * cloneSlot.w > 0);
         Assert.Equal(4, Find("Tree(Clone)").GetComponent<PolygonCollider2D>().points.Length);
         Assert.NotNull(Find("Tree(Clone)(Clone)"));
 
@@ -89,7 +94,7 @@ public class StageTests : Play
         Do("down 7 3", "move 7 -2.5", "up 7 -2.5", "wait 0.05");
         Do("down 6 3", "move 6 -2.5", "up 6 -2.5", "wait 0.05");
         Assert.Equal(2, Get<CuttableObjectBehaviour>("Step").CurrentCutCount);
-        Assert.Equal(1f, Get<Renderer>("Step").material.GetVector("_ABCS2").w);
+        Assert.Equal(-1f, Get<Renderer>("Step").material.GetVector("_ABCS2").w);
 
         Get<CuttableObjectBehaviour>("Step").cutDurability = 3;
         Do("down 5 3", "move 5 -2.5", "up 5 -2.5");
