@@ -35,7 +35,7 @@ public class CutController : MonoBehaviour {
 
     private bool cancelActionUntilRelease;
 
-    private bool pausedLastFame;
+    private bool pausedLastFrame;
 
     private float tapTimeMax = 0.3f;
     /// <summary>
@@ -50,14 +50,14 @@ public class CutController : MonoBehaviour {
     void Update() {
 
         // Skips every paused frame and also the first frame after unpausing, because
-        // pausedLastFame is still true then. The click that closed the pause screen is therefore
+        // pausedLastFrame is still true then. The click that closed the pause screen is therefore
         // never read as a cut or a walk.
-        if (Prefs.GamePaused || pausedLastFame) {
-            pausedLastFame = Prefs.GamePaused;
+        if (Prefs.GamePaused || pausedLastFrame) {
+            pausedLastFrame = Prefs.GamePaused;
             return;
         }
 
-        pausedLastFame = Prefs.GamePaused;
+        pausedLastFrame = Prefs.GamePaused;
 
         // A second finger cancels the gesture. Glows and the guide line are cleared, and input is
         // ignored until the button is released.
@@ -150,7 +150,7 @@ public class CutController : MonoBehaviour {
     /// Passes the drag to Cut as a line a*x + b*y + c = 0 in the object's local space. Example:
     /// start (1,0), end (1,2) gives a = -2, b = 0, c = 2, which is the line x = 1.
     /// </summary>
-    private void PreformCut(GameObject objectToCut, Vector3 startCutPos, Vector3 endCutPos) {
+    private void PerformCut(GameObject objectToCut, Vector3 startCutPos, Vector3 endCutPos) {
 
         if (objectToCut == null) {
             return;
@@ -407,7 +407,7 @@ public class CutController : MonoBehaviour {
             // A zero-length line gives a = b = c = 0, which describes no line, so FailedCut plays
             // instead of a cut.
             if (startPosition != endPosition) {
-                PreformCut(objectsInCutLine[i], startPosition, endPosition); ;
+                PerformCut(objectsInCutLine[i], startPosition, endPosition); ;
             } else {
                 SFXManager.instance.Play(SFX.FailedCut);
             }

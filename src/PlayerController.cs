@@ -129,8 +129,8 @@ public class PlayerController : MonoBehaviour {
         if (CanJump)
         {
             jumpTimer = jumpCooldown;
-            Rigidbody2D foxBody = gameObject.GetComponent<Rigidbody2D>();
-            foxBody.velocity += new Vector2(0.0f, initialJumpSpeed);
+            Rigidbody2D girlBody = gameObject.GetComponent<Rigidbody2D>();
+            girlBody.velocity += new Vector2(0.0f, initialJumpSpeed);
         }
     }
 

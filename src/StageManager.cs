@@ -19,15 +19,15 @@ public class StageManager : MonoBehaviour {
     /// </summary>
     public int NumCollectedFlower {
         get {
-            int max = 0;
+            int count = 0;
             if (collectedFlowers[0])
-                max++;
+                count++;
             if (collectedFlowers[1])
-                max++;
+                count++;
             if (collectedFlowers[2])
-                max++;
+                count++;
 
-            return max;
+            return count;
         }
     }
 
