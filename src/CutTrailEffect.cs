@@ -44,8 +44,8 @@ public class CutTrailEffect : MonoBehaviour {
 
             float angle = Mathf.Atan2(lineVec.y, lineVec.x);
 
-            // 57.29578 is degrees per radian. Example: a line at 0.785 rad is rotated 45°.
-            Vector3 euler = new Vector3(0, 0, 57.29578f * angle);
+            // Example: a line at 0.785 rad is rotated 45°.
+            Vector3 euler = new Vector3(0, 0, Mathf.Rad2Deg * angle);
             lineSegment.transform.localRotation = Quaternion.Euler(euler);
         } else {
             GetComponent<SpriteRenderer>().enabled = false;

@@ -12,7 +12,7 @@ public class MusicManager : MonoBehaviour {
     /// Inspector volumes captured once. UpdateVolume multiplies from these, so repeated calls don't
     /// compound. Example: base 0.5 at setting 0.7 gives 0.35.
     /// </summary>
-    private float[] MusicVolume = new float[2];
+    private float[] MusicVolume = new float[(int)Music.Count];
 
     void Awake() {
         if (instance == null) {
@@ -25,7 +25,7 @@ public class MusicManager : MonoBehaviour {
         }
 
         // Populate volume array
-        for (int i = 0; i < 2; i++) {
+        for (int i = 0; i < (int)Music.Count; i++) {
             MusicVolume[i] = GetComponents<AudioSource>()[i].volume;
         }
 
@@ -51,7 +51,7 @@ public class MusicManager : MonoBehaviour {
     }
 
     public void UpdateVolume(float setVolume) {
-        for (int i = 0; i < 2; i++) {
+        for (int i = 0; i < (int)Music.Count; i++) {
             GetComponents<AudioSource>()[i].volume = MusicVolume[i] * setVolume;
         }
     }

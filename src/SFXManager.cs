@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Persistent single instance, like MusicManager. An SFX value is the index of an AudioSource, 35
-/// in all. PlayRandom ranges assume the enum members between start and end are consecutive.
+/// Persistent single instance, like MusicManager. An SFX value is the index of an AudioSource, one
+/// for each value before SFX.Count. PlayRandom ranges assume the enum members between start and
+/// end are consecutive.
 /// </summary>
 public class SFXManager : MonoBehaviour {
 
@@ -12,7 +13,7 @@ public class SFXManager : MonoBehaviour {
     /// Base volumes kept so the scaling never compounds. At the default 0.4, a source authored at
     /// 1.0 plays at 0.4.
     /// </summary>
-    private float[] SFXVolume = new float[35];
+    private float[] SFXVolume = new float[(int)SFX.Count];
 
     void Awake() {
         if (instance == null) {
@@ -24,7 +25,7 @@ public class SFXManager : MonoBehaviour {
         }
 
         // Populate volume array
-        for(int i = 0; i < 35; i++) {
+        for(int i = 0; i < (int)SFX.Count; i++) {
             SFXVolume[i] = GetComponents<AudioSource>()[i].volume;
         }
 
@@ -100,7 +101,7 @@ public class SFXManager : MonoBehaviour {
     }
 
     public void UpdateVolume(float setVolume) {
-        for (int i = 0; i < 35; i++) {
+        for (int i = 0; i < (int)SFX.Count; i++) {
             GetComponents<AudioSource>()[i].volume = SFXVolume[i] * setVolume;
         }
     }
