@@ -103,7 +103,7 @@ public class CutController : MonoBehaviour {
             // startingSprite is the piece under the press, or null. Both line scans start their
             // run detection from it.
             startPosition = GetWorldPosition();
-            bool touchingGameObject = GetTouchingGameObject(out startingSprite);
+            GetTouchingGameObject(out startingSprite);
 
             touchPosition = Input.mousePosition;
 
@@ -205,7 +205,7 @@ public class CutController : MonoBehaviour {
     private bool CheckTouchingPin(out GameObject pin) {
         RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition),
                                      Vector2.zero,
-                                     000,
+                                     0,
                                      pinLayer.value);
 
         if (hit.collider != null) {
@@ -221,7 +221,7 @@ public class CutController : MonoBehaviour {
     private bool GetTouchingGameObject(out GameObject touchingSprite) {
         RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition),
                                      Vector2.zero,
-                                     000,
+                                     0,
                                      cuttableLayer.value);
 
         if (hit.collider != null) {
@@ -241,7 +241,7 @@ public class CutController : MonoBehaviour {
     private bool GetGameObjectAtPosition(Vector2 checkPosition, out GameObject touchingSprite) {
         RaycastHit2D hit = Physics2D.Raycast(checkPosition,
                                      Vector2.zero,
-                                     000,
+                                     0,
                                      cuttableLayer.value);
 
         if (hit.collider != null) {
@@ -407,7 +407,7 @@ public class CutController : MonoBehaviour {
             // A zero-length line gives a = b = c = 0, which describes no line, so FailedCut plays
             // instead of a cut.
             if (startPosition != endPosition) {
-                PerformCut(objectsInCutLine[i], startPosition, endPosition); ;
+                PerformCut(objectsInCutLine[i], startPosition, endPosition);
             } else {
                 SFXManager.instance.Play(SFX.FailedCut);
             }

@@ -210,7 +210,7 @@ public class CuttableObjectBehaviour : MonoBehaviour {
         if (usePivot)
         {
             newObject.GetComponent<CuttableObjectBehaviour>().UpdateContraints();
-            GetComponent<CuttableObjectBehaviour>().UpdateContraints();
+            UpdateContraints();
         }
 
         // Pushes the halves apart along the line normal (a, b), each toward its own side.
@@ -277,9 +277,9 @@ public class CuttableObjectBehaviour : MonoBehaviour {
     bool CheckKeepPoint(Vector2 pointToCheck, float a, float b, float c, int side)
     {
         // Points exactly on the line count as not kept on both sides.
-        float lhsEquation = ((a * pointToCheck.x) + (b * pointToCheck.y) + c);
-        float shouldKeep = (lhsEquation) * side;
-        return shouldKeep > 0 ? true : false;
+        float lhsEquation = a * pointToCheck.x + b * pointToCheck.y + c;
+        float shouldKeep = lhsEquation * side;
+        return shouldKeep > 0;
     }
 
     /// <summary>
@@ -294,11 +294,11 @@ public class CuttableObjectBehaviour : MonoBehaviour {
         // return [ (b*secondC - secondB*c)/(a*secondB - secondA*b) , (c*secondA - secondC*a)/(a*secondB - secondA*b) ]
         float a = currentPoint.y - nextPoint.y;
         float b = nextPoint.x - currentPoint.x;
-        float c = (currentPoint.x) * (nextPoint.y) - (nextPoint.x) * (currentPoint.y);
+        float c = currentPoint.x * nextPoint.y - nextPoint.x * currentPoint.y;
 
-        float divisor = (b * secondA) - (a * secondB);
-        float newX = ((c * (secondB) - b * secondC)) / divisor;
-        float newY = ((a * secondC) - (c * secondA)) / divisor;
+        float divisor = b * secondA - a * secondB;
+        float newX = (c * secondB - b * secondC) / divisor;
+        float newY = (a * secondC - c * secondA) / divisor;
 
         return new Vector2(newX, newY);
     }
@@ -355,8 +355,7 @@ public class CuttableObjectBehaviour : MonoBehaviour {
             Renderer renderer = GetComponent<Renderer>();
             if (renderer.material.HasProperty("_Color"))
             {
-                Color glowColor = defaultColor;
-                renderer.material.SetColor("_Color", glowColor);
+                renderer.material.SetColor("_Color", defaultColor);
             }
         }
     }
@@ -371,8 +370,7 @@ public class CuttableObjectBehaviour : MonoBehaviour {
             Renderer renderer = GetComponent<Renderer>();
             if (renderer.material.HasProperty("_Color"))
             {
-                Color glowColor = defaultColor;
-                renderer.material.SetColor("_Color", glowColor);
+                renderer.material.SetColor("_Color", defaultColor);
             }
         }
     }

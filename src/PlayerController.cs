@@ -45,7 +45,7 @@ public class PlayerController : MonoBehaviour {
     /// </summary>
     private bool CanJump {
         get {
-            return jumpTimer <= 0.0f && Grounded(); ;
+            return jumpTimer <= 0.0f && Grounded();
         }
     }
 

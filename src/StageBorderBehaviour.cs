@@ -10,8 +10,8 @@ public class StageBorderBehaviour : MonoBehaviour
         GameObject instance = other.gameObject;
         int cuttableLayer = LayerMask.NameToLayer("Cuttable");
         int uncuttableLayer = LayerMask.NameToLayer("Uncuttable");
-        // Only cuttable-layer objects are removed, so the player and other objects survive leaving
-        // the border.
+        // Only pieces on the Cuttable or Uncuttable layer are removed, so the player and other
+        // objects survive leaving the border.
         if (instance.layer == cuttableLayer || instance.layer == uncuttableLayer)
         {
             Destroy(instance);
